@@ -210,8 +210,9 @@ namespace App.DataAccess
             {
                 System.Data.OleDb.OleDbCommand insertCommand = this.GetInsertCommand();
                 insertCommand.CommandType = System.Data.CommandType.Text;
-                insertCommand.CommandText = "INSERT INTO TDefCol(FTblID,FColName) VALUES("
-                    + FTblID.ToString() + ",'" + SqlStr(FColName) + "') ";
+                // FDBID is taken from the column's table, for GetTDefColByFDBID.
+                insertCommand.CommandText = "INSERT INTO TDefCol(FTblID,FDBID,FColName) SELECT FTblID,FDBID,'"
+                    + SqlStr(FColName) + "' FROM TDefTbl WHERE FTblID=" + FTblID.ToString();
                 if(insertCommand.Connection.State != System.Data.ConnectionState.Open)
                     insertCommand.Connection.Open();
                 insertCommand.ExecuteNonQuery();
@@ -438,7 +439,7 @@ namespace App.DataAccess
         public string GetTDefRelaDstTblName(string FSrcTblName)
         {
             // GetExecString only returns the first column of the first row of this result.
-            string strSQL ="SELECT DISTINCT FSrcTblName,FDstTblName FROM TDefRela WHERE FSrcTblName='"
+            string strSQL ="SELECT DISTINCT FDstTblName,FSrcTblName FROM TDefRela WHERE FSrcTblName='"
                         +SqlStr(FSrcTblName)+"' ORDER BY FSrcTblName,FDstTblName";
             return this.GetExecString(strSQL);  
         }
