@@ -42,7 +42,8 @@ namespace App.DataAccess
             // instead.
             strSource = strSource.Substring(0, strSource.Length - 1) + ") ";
             strSource += " VALUES(";
-            foreach (DataRow row in relaTable.Rows) strSource += "@" + row[Columns.FDstColName.Name].ToString() + ",";
+            // Placeholders are named by position, as any destination name may hold a space.
+            foreach (DataRow row in relaTable.Rows) strSource += "@P" + relaTable.Rows.IndexOf(row) + ",";
             strSource = strSource.Substring(0, strSource.Length - 1);
             strSource += ") ";
 
@@ -53,12 +54,13 @@ namespace App.DataAccess
                 dbCommand.CommandType = CommandType.Text;
                 dbCommand.CommandText = strSource;
                 string colname;
+                dbCommand.Parameters.Clear();
                 foreach (DataRow row in relaTable.Rows)
                 {
-                    colname = row[Columns.FDstColName.Name].ToString();
-                    // Each parameter binds by source column name to the mapped destination name,
-                    // as text up to 65536 characters.
-                    dbCommand.Parameters.Add(new OleDbParameter("@" + colname, OleDbType.LongVarChar, 65536, colname));
+                    colname = row[Columns.FSrcColName.Name].ToString();
+                    // Each parameter takes the row's source column for the mapped destination
+                    // column, as text up to 65536 characters.
+                    dbCommand.Parameters.Add(new OleDbParameter("@P" + relaTable.Rows.IndexOf(row), OleDbType.LongVarChar, 65536, colname));
                 }
                 // Every added row is inserted inside the one transaction, so any failure rolls
                 // back all of them.

@@ -210,9 +210,8 @@ namespace App.DataAccess
             {
                 System.Data.OleDb.OleDbCommand insertCommand = this.GetInsertCommand();
                 insertCommand.CommandType = System.Data.CommandType.Text;
-                // FDBID is taken from the column's table, for GetTDefColByFDBID.
-                insertCommand.CommandText = "INSERT INTO TDefCol(FTblID,FDBID,FColName) SELECT FTblID,FDBID,'"
-                    + SqlStr(FColName) + "' FROM TDefTbl WHERE FTblID=" + FTblID.ToString();
+                insertCommand.CommandText = "INSERT INTO TDefCol(FTblID,FColName) VALUES("
+                    + FTblID.ToString() + ",'" + SqlStr(FColName) + "') ";
                 if(insertCommand.Connection.State != System.Data.ConnectionState.Open)
                     insertCommand.Connection.Open();
                 insertCommand.ExecuteNonQuery();
@@ -283,12 +282,13 @@ namespace App.DataAccess
         }
 
         /// <summary>
-        /// Filters TDefCol by FDBID directly, so rows are returned grouped by table and then by
-        /// column name.
+        /// Filters TDefCol by the FDBID of each column's table in TDefTbl, so rows are returned
+        /// grouped by table and then by column name.
         /// </summary>
         public SysData GetTDefColByFDBID(int FDBID)
         {
-            string strSQL = "SELECT * FROM TDefCol WHERE FDBID=" + FDBID.ToString() + " ORDER BY FTblID,FColName";
+            string strSQL = "SELECT TDefCol.* FROM TDefCol INNER JOIN TDefTbl ON TDefCol.FTblID = TDefTbl.FTblID WHERE TDefTbl.FDBID="
+                + FDBID.ToString() + " ORDER BY TDefCol.FTblID,TDefCol.FColName";
             return GetSysData(strSQL, "TDefCol");
         }
 
@@ -564,8 +564,7 @@ namespace App.DataAccess
         /// <param name="data"></param>
         public bool InsertTDefData(SysData data)
         {
-            // The return value of BeginTransaction is not checked. An insert command cached from
-            // an earlier call keeps the Transaction it was given then.
+            // The return value of BeginTransaction is not checked.
             BeginTransaction();
             try
             {
@@ -575,7 +574,8 @@ namespace App.DataAccess
                 insertCommand.CommandText = "INSERT INTO TDefData(FDataNo,FDataName,FDataCondition) " +
                     "VALUES(@FDataNo,@FDataName,@FDataCondition) ";
                 // OLE DB binds parameters by position, not by name, so they must be added in the
-                // same order as the VALUES list.
+                // same order as the VALUES list, in place of those of an earlier call.
+                insertCommand.Parameters.Clear();
                 insertCommand.Parameters.Add(this.GetParameter(Columns.FDataNo));
                 insertCommand.Parameters.Add(this.GetParameter(Columns.FDataName));
                 insertCommand.Parameters.Add(this.GetParameter(Columns.FDataCondition));
@@ -600,8 +600,6 @@ namespace App.DataAccess
 
         public bool UpdateTDefData(int FDataID, string FDate, int FSerialID)
         {
-            // The update command gets the transaction only if the command is first created after
-            // this begin.
             BeginTransaction();
             try
             {

@@ -27,6 +27,7 @@ namespace App.Data
     public class Columns
     {
         // TDefRela
+        public static readonly DBColumns FSrcColName = new DBColumns("FSrcColName", OleDbType.VarChar, 255);
         public static readonly DBColumns FDstColName = new DBColumns("FDstColName", OleDbType.VarChar, 255);
 
         // TDefData

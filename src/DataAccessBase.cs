@@ -170,7 +170,7 @@ namespace App.DataAccess
         public void Dispose()
         {
             Dispose(true);
-            System.GC.SuppressFinalize(true);
+            System.GC.SuppressFinalize(this);
         }
 
         /// <summary>
@@ -244,11 +244,12 @@ namespace App.DataAccess
         public DataSource CurrentDataSource
         {
             get { return _dataSrc; }
-            // Setting the source always builds a fresh connection and adapter, and any commands
-            // cached on the previous adapter are dropped with it.
+            // Setting the source always builds a fresh connection and adapter; the previous ones
+            // and the commands cached on them are released first.
             set
             {
                 _dataSrc = value;
+                Dispose(true);
                 OpenConn();
             }
         }
@@ -310,13 +311,14 @@ namespace App.DataAccess
         protected OleDbCommand GetSelectCommand()
         {
             // The command is created once and then cached on the adapter. Its connection and
-            // timeout are only set on that first call.
+            // timeout are only set on that first call; the current transaction on every call.
             if (this.DataAdapter.SelectCommand == null)
             {
                 this.DataAdapter.SelectCommand = new OleDbCommand();
                 this.DataAdapter.SelectCommand.Connection = this.DataConnection;
                 this.DataAdapter.SelectCommand.CommandTimeout = this.GetTimeOut;
             }
+            this.DataAdapter.SelectCommand.Transaction = this.oledbTransaction;
             return this.DataAdapter.SelectCommand;
         }
 
@@ -331,11 +333,9 @@ namespace App.DataAccess
                 this.DataAdapter.SelectCommand = new OleDbCommand();
                 this.DataAdapter.SelectCommand.Connection = this.DataConnection;
                 this.DataAdapter.SelectCommand.CommandTimeout = this.GetTimeOut;
-                // The transaction is bound only when the command is created. Later calls return
-                // the cached command without touching its Transaction.
-                if (this.oledbTransaction != null)
-                    this.DataAdapter.SelectCommand.Transaction = this.oledbTransaction;
             }
+            // The transaction is bound on every call, so a cached command follows the current one.
+            this.DataAdapter.SelectCommand.Transaction = this.oledbTransaction;
             return this.DataAdapter.SelectCommand;
         }
 
@@ -350,9 +350,8 @@ namespace App.DataAccess
                 this.DataAdapter.InsertCommand = new OleDbCommand();
                 this.DataAdapter.InsertCommand.Connection = this.DataConnection;
                 this.DataAdapter.InsertCommand.CommandTimeout = this.GetTimeOut;
-                if (oledbTransaction != null)
-                    this.DataAdapter.InsertCommand.Transaction = this.oledbTransaction;
             }
+            this.DataAdapter.InsertCommand.Transaction = this.oledbTransaction;
             return this.DataAdapter.InsertCommand;
         }
 
@@ -367,9 +366,8 @@ namespace App.DataAccess
                 this.DataAdapter.UpdateCommand = new OleDbCommand();
                 this.DataAdapter.UpdateCommand.Connection = this.DataConnection;
                 this.DataAdapter.UpdateCommand.CommandTimeout = this.GetTimeOut;
-                if (oledbTransaction != null)
-                    this.DataAdapter.UpdateCommand.Transaction = this.oledbTransaction;
             }
+            this.DataAdapter.UpdateCommand.Transaction = this.oledbTransaction;
             return this.DataAdapter.UpdateCommand;
         }
 
@@ -384,9 +382,8 @@ namespace App.DataAccess
                 this.DataAdapter.DeleteCommand = new OleDbCommand();
                 this.DataAdapter.DeleteCommand.Connection = this.DataConnection;
                 this.DataAdapter.DeleteCommand.CommandTimeout = this.GetTimeOut;
-                if (this.oledbTransaction != null)
-                    this.DataAdapter.DeleteCommand.Transaction = this.oledbTransaction;
             }
+            this.DataAdapter.DeleteCommand.Transaction = this.oledbTransaction;
             return this.DataAdapter.DeleteCommand;
         }
 

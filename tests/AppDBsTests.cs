@@ -183,6 +183,9 @@ namespace App.DataAccess.Tests
                 SysData data = app.GetTDefData(0);
                 data.Tables["TDefData"].Rows.Add(null, "B2", "Second", "x>2");
                 data.Tables["TDefData"].Rows.Add(null, "A1", "First", "x>1");
+                Assert.True(app.InsertTDefData(data));
+                // A second batch on the same object.
+                data = app.GetTDefData(5);
                 data.Tables["TDefData"].Rows.Add(null, "C3", "Third", "x>3");
                 Assert.True(app.InsertTDefData(data));
             }
@@ -193,11 +196,11 @@ namespace App.DataAccess.Tests
                 Assert.Equal(new object[] { "A1", "First", "x>1", "B2", "C3" },
                     new[] { rows[0]["FDataNo"], rows[0]["FDataName"], rows[0]["FDataCondition"], rows[1]["FDataNo"], rows[2]["FDataNo"] });
                 first = (int)(long)rows[0]["FDataID"];
+                Assert.True(app.UpdateFDataFSerialID("B2", "2026-12-02", 6));
                 Assert.True(app.UpdateTDefData(first, "2026-12-01", 5));
             }
             using (AppDBs app = new AppDBs())
             {
-                Assert.True(app.UpdateFDataFSerialID("B2", "2026-12-02", 6));
                 // A1 already has serial 5 and keeps it.
                 Assert.True(app.UpdateFDataFSerialID("A1", "2026-12-02", 6));
                 Assert.Equal("2026-12-01", Rows(app.GetTDefData(5), "TDefData")[0]["FDate"]);

@@ -38,6 +38,7 @@ namespace App.DataAccess.Tests
             {
                 Assert.True(app.BeginTransaction());
                 Assert.True(app.InsertTDefConn(0, "Sales", "Data Source=a"));
+                Assert.NotNull(app.GetFDBID(0));
                 app.RollbackTransaction();
                 Assert.Null(app.GetFDBID(0));
             }

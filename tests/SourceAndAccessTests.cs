@@ -13,7 +13,7 @@ namespace App.DataAccess.Tests
         {
             Run("Source", "CREATE TABLE TSale (Id INTEGER, Amt TEXT, Clerk TEXT); CREATE TABLE TItem (No INTEGER); CREATE VIEW VSale AS SELECT Id FROM TSale");
             Run("Source", "INSERT INTO TSale VALUES (@p0, @p1, @p2), (@p3, @p4, @p5)", 1, "9.50", "Ann", 2, "3.25", "Bob");
-            Run("Access", "CREATE TABLE Sales (No TEXT PRIMARY KEY, Total TEXT); CREATE TABLE [Daily Sales] (Day TEXT)");
+            Run("Access", "CREATE TABLE Sales (No TEXT PRIMARY KEY, [Sale Total] TEXT); CREATE TABLE [Daily Sales] (Day TEXT)");
             Run("Access", "INSERT INTO [Daily Sales] VALUES (@p0), (@p1)", "Mon", "Tue");
         }
 
@@ -54,20 +54,19 @@ namespace App.DataAccess.Tests
         }
 
         /// <summary>
-        /// Reads the source rows with each column named as its destination column and imports them.
+        /// Reads the source rows under their own names and imports them through the relations.
         /// </summary>
-        private bool Import()
+        private bool Import(AccessDBs access)
         {
             DataTable relations;
             using (AppDBs app = new AppDBs())
                 relations = app.GetTDefRelaColumnsByFDstTblName("Sales").Tables["TDefRela"];
             DataTable rows;
             using (SQLDBs source = new SQLDBs())
-                rows = source.GetData("SELECT Id AS No, Amt AS Total FROM TSale").Tables[0];
+                rows = source.GetData("SELECT Id, Amt FROM TSale").Tables[0];
             foreach (DataRow row in rows.Rows)
                 row.SetAdded();
-            using (AccessDBs access = new AccessDBs())
-                return access.InsertData("Sales", rows, relations);
+            return access.InsertData("Sales", rows, relations);
         }
 
         [Fact]
@@ -76,21 +75,25 @@ namespace App.DataAccess.Tests
             using (AppDBs app = new AppDBs())
             {
                 app.InsertTDefRela(0, "TSale", "Id", 1, "Sales", "No");
-                app.InsertTDefRela(0, "TSale", "Amt", 1, "Sales", "Total");
+                app.InsertTDefRela(0, "TSale", "Amt", 1, "Sales", "Sale Total");
             }
-            Assert.True(Import());
             using (AccessDBs access = new AccessDBs())
             {
-                DataRowCollection rows = access.GetData("SELECT No, Total FROM Sales ORDER BY No").Tables[0].Rows;
+                Assert.True(Import(access));
+                DataRowCollection rows = access.GetData("SELECT No, [Sale Total] AS Total FROM Sales ORDER BY No").Tables[0].Rows;
                 Assert.Equal(new object[] { "1", "9.50", "2", "3.25" }, new[] { rows[0]["No"], rows[0]["Total"], rows[1]["No"], rows[1]["Total"] });
-            }
 
-            // Sale 3 is new, sale 1 is refused as a second No 1: the whole batch is rolled back.
-            Run("Access", "DELETE FROM Sales WHERE No = @p0", "2");
-            Run("Source", "INSERT INTO TSale VALUES (@p0, @p1, @p2)", 3, "1.00", "Cy");
-            Assert.False(Import());
-            using (AccessDBs access = new AccessDBs())
+                // Sale 3 is new, sale 1 is refused as a second No 1: the whole batch is rolled back.
+                Run("Access", "DELETE FROM Sales WHERE No = @p0", "2");
+                Run("Source", "INSERT INTO TSale VALUES (@p0, @p1, @p2)", 3, "1.00", "Cy");
+                Assert.False(Import(access));
                 Assert.Single(access.GetData("SELECT No FROM Sales").Tables[0].Rows);
+
+                // The same object imports again once the refused row is gone.
+                Run("Access", "DELETE FROM Sales");
+                Assert.True(Import(access));
+                Assert.Equal(3, access.GetData("SELECT No FROM Sales").Tables[0].Rows.Count);
+            }
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Example
                 relations = app.GetTDefRelaColumnsByFDstTblName("Sales").Tables["TDefRela"];
             string columns = "";
             foreach (DataRow relation in relations.Rows)
-                columns += (columns.Length == 0 ? "" : ",") + relation["FSrcColName"] + " AS " + relation["FDstColName"];
+                columns += (columns.Length == 0 ? "" : ",") + relation["FSrcColName"];
             using (SQLDBs source = new SQLDBs())
                 rows = source.GetData("SELECT " + columns + " FROM TSale").Tables[0];
             foreach (DataRow row in rows.Rows)
