@@ -145,13 +145,13 @@ namespace App.DataAccess
             {
                 // Any non-query statement goes through the cached UpdateCommand slot. Each call
                 // overwrites the CommandText that the update methods left there.
-                OleDbCommand deleteCommand = this.GetUpdateCommand();
-                deleteCommand.CommandType = CommandType.Text;
-                deleteCommand.CommandText = strSource;
-                if (deleteCommand.Connection.State != ConnectionState.Open)
-                    deleteCommand.Connection.Open();
+                OleDbCommand updateCommand = this.GetUpdateCommand();
+                updateCommand.CommandType = CommandType.Text;
+                updateCommand.CommandText = strSource;
+                if (updateCommand.Connection.State != ConnectionState.Open)
+                    updateCommand.Connection.Open();
 
-                deleteCommand.ExecuteNonQuery();
+                updateCommand.ExecuteNonQuery();
 
                 return true;
             }
