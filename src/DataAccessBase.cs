@@ -394,9 +394,9 @@ namespace App.DataAccess
         /// Builds the parameter from the column descriptor: parameter name, OLE DB type, size and
         /// source column for DataAdapter.Update.
         /// </summary>
-        public OleDbParameter GetParameter(DBColumns dt)
+        public OleDbParameter GetParameter(DBColumns column)
         {
-            return new System.Data.OleDb.OleDbParameter(dt.pName, dt.Type, (int)dt.Len, dt.Name);
+            return new System.Data.OleDb.OleDbParameter(column.pName, column.Type, column.Len, column.Name);
         }
 
         /// <summary>
