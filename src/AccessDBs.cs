@@ -22,8 +22,7 @@ namespace App.DataAccess
             // Type=1 with Flags=0 keeps local user tables and drops system and hidden ones; the
             // two constant columns seed the selection grid.
             string strSource = "SELECT name AS FTblName,0 AS FChecked, '' AS FCheckedName FROM MSysObjects WHERE Type=1 AND Flags=0 ORDER BY Name";
-            SysData sysData = GetSysData(strSource, "TSysObjects");
-            return sysData;
+            return GetSysData(strSource, "TSysObjects");
         }
 
         //表中所有
